@@ -16,7 +16,7 @@ namespace MetaWebEx {
         /// must call the entry points itself (for example executeCustomSiteAction,
         /// pauseOrResumePlayingInt, seekToInt, setVolumeInt, setMutedInt).
         /// </summary>
-        protected string codeTVPrograms() {
+        public string codeTVPrograms() {
             string statement = @"
 //scriptStyles
 function addStyle(name, css, doc) {
@@ -619,7 +619,7 @@ function setMutedInt(muted) {
         /// Returns a script whose last statement calls isProperVideoPage, so when it is evaluated
         /// its result is the object built by formatResponse.
         /// </summary>
-        protected string codeCheckVideoPage() {
+        public string codeCheckVideoPage() {
             // The result always holds goodVideoPage and location, and holds reason only when one
             // is given. Hosts are matched by substring in a fixed order, so a hostname containing
             // both netflix. and amazon. takes the Netflix check. Unknown hosts count as good video

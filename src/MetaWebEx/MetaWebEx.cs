@@ -37,6 +37,8 @@ internal partial class MetaWebExManaged : IMetaWebEx, IDownloaderListener, IAdap
 		_streamRecorderWithTaggingFeature = new StreamRecorderFeature(Feature.FT_STREAM_RECORDER_WITH_TAGGING, this);
 		_streamRecorderContinuousFeature = new StreamRecorderFeature(Feature.FT_STREAM_RECORDER_CONTINIOUS, this);
 		_fingerprintService = new FingerprintServiceManaged();
+
+		CreateNative();
 	}
 
 	//- IMetaWebEx interface -----------------------------------------
@@ -461,6 +463,30 @@ internal partial class MetaWebExManaged : IMetaWebEx, IDownloaderListener, IAdap
 		return result;
 	}
 
+	public double GetStreamRecorderVolumeLevel(int streamingProcessId, ref double left, ref double right)
+	{
+		if (m_pMetaWebEx == IntPtr.Zero)
+			return 0.0;
+
+		double result = IMetaWebEx_StreamRecorderGetVolumeLevel1(m_pMetaWebEx, streamingProcessId, ref left, ref right);
+
+		GC.KeepAlive(this);
+
+		return result;
+	}
+
+	public double GetStreamRecorderVolumeLevel(ref double left, ref double right)
+	{
+		if (m_pMetaWebEx == IntPtr.Zero)
+			return 0.0;
+
+		double result = IMetaWebEx_StreamRecorderGetVolumeLevel2(m_pMetaWebEx, ref left, ref right);
+
+		GC.KeepAlive(this);
+
+		return result;
+	}
+
 	[return: MarshalAs(UnmanagedType.U1)]
 	public bool IsStreamRecorderRecording(int streamingProcessId)
 	{
@@ -850,6 +876,28 @@ internal partial class MetaWebExManaged : IMetaWebEx, IDownloaderListener, IAdap
 		string sourcesInfoContent = (string)resourceManager.GetObject("SourcesInfo");
 		
 		return sourcesInfoContent;
+	}
+
+	// Reads the site hints shipped in SourcesInfo, hands them on, then creates the native engine.
+	private void CreateNative()
+	{
+		SiteHints siteHints = new JavaScriptSerializer().Deserialize<SiteHints>(GetSourcesInfoContent());
+		_siteMetadataManaged.SetSiteHints(siteHints);
+		PlayerApps.Instance.LoadQualityProfilesFromSitehints(siteHints);
+
+		m_pMetaWebEx = IMetaWebEx_Create();
+	}
+
+	// Releases the native engine once; every later call takes its zero-pointer fallback.
+	private void FinalizeNative()
+	{
+		if (m_pMetaWebEx == IntPtr.Zero)
+			return;
+
+		IMetaWebEx_Release(m_pMetaWebEx);
+		m_pMetaWebEx = IntPtr.Zero;
+
+		GC.KeepAlive(this);
 	}
 
 	private void Destroy()

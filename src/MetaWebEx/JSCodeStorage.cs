@@ -549,7 +549,7 @@ function hideVideoControls(doc) {
 	var name = 'hideVideoControls';
 	if (hasElemWithClass(name, doc)) return;
 
-	var css = 'video::-webkit-media-controls { display: none; !important }';
+	var css = 'video::-webkit-media-controls { display: none !important; }';
 	addStyle(name, css, doc);
 }
 

@@ -36,7 +36,7 @@ internal partial class HookEngineManaged : IHookEngine, IDisposable
     {
         if (m_pHookEngine != null)
         {
-            Module1.Init(m_pHookEngine);
+            NativeModule.Init(m_pHookEngine);
         }
         GC.KeepAlive(this);
     }

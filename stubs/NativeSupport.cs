@@ -12,14 +12,6 @@ internal struct CHookEngine
     public bool Initialized;
 }
 
-internal static class Module1
-{
-    public static unsafe void Init(CHookEngine* pHookEngine)
-    {
-        pHookEngine->Initialized = true;
-    }
-}
-
 /// <summary>
 /// The native fingerprint wrapper, handed in to FingerprintServiceManaged.Init by pointer.
 /// </summary>
@@ -29,6 +21,11 @@ public struct IFingerprintWrapper
 
 internal static class NativeModule
 {
+    public static unsafe void Init(CHookEngine* pHookEngine)
+    {
+        pHookEngine->Initialized = true;
+    }
+
     /// <summary>
     /// Releases a native signal handle; the stand-in hands out none, so there is nothing to do.
     /// </summary>

@@ -17,13 +17,13 @@ internal partial class HookEngineManaged : IHookEngine, IDisposable
     [HandleProcessCorruptedStateExceptions]
     protected virtual void Dispose(bool disposing)
     {
-        this.Dispose_CoreOperationHandler();
+        this.Destroy();
     }
 
     /// <summary>
     /// Releases the native hook engine through ReleaseNative.
     /// </summary>
-    private void Dispose_CoreOperationHandler()
+    private void Destroy()
     {
         this.ReleaseNative();
     }

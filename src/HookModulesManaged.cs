@@ -20,10 +20,10 @@ internal class AudioHookManaged : IAudioHook, IDisposable
     [HandleProcessCorruptedStateExceptions]
     protected virtual void Dispose(bool disposing)
     {
-        this.Dispose_CoreOperationHandler();
+        this.Destroy();
     }
 
-    private void Dispose_CoreOperationHandler()
+    private void Destroy()
     {
         checked
         {
@@ -49,10 +49,10 @@ internal class VideoHookManaged : IVideoHook, IDisposable
     [HandleProcessCorruptedStateExceptions]
     protected virtual void Dispose(bool disposing)
     {
-        this.Dispose_CoreOperationHandler();
+        this.Destroy();
     }
 
-    private void Dispose_CoreOperationHandler()
+    private void Destroy()
     {
         checked
         {

@@ -20,10 +20,10 @@ internal class VideoFrameConverterManaged : IVideoFrameConverter, IDisposable
     [HandleProcessCorruptedStateExceptions]
     protected virtual void Dispose(bool disposing)
     {
-        this.Dispose_CoreOperationHandler();
+        this.Destroy();
     }
 
-    private void Dispose_CoreOperationHandler()
+    private void Destroy()
     {
         checked
         {

@@ -58,7 +58,7 @@ namespace MetaWebEx
 		/// Holds only the feature value and the back reference, so there is nothing to release.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 		}
 

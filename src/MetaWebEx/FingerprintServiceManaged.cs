@@ -18,7 +18,7 @@ namespace MetaWebEx
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose(bool disposing)
         {
-            this.Dispose_CoreOperationHandler();
+            this.Destroy();
         }
 
         public void Dispose()
@@ -31,7 +31,7 @@ namespace MetaWebEx
         /// Clearing the pointer makes any later use after Dispose see null instead of a dangling
         /// address.
         /// </summary>
-        private unsafe void Dispose_CoreOperationHandler()
+        private unsafe void Destroy()
         {
             checked
             {

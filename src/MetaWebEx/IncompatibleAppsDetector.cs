@@ -23,10 +23,10 @@ namespace MetaWebEx
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose(bool disposing)
         {
-            this.Dispose_CoreOperationHandler();
+            this.Destroy();
         }
 
-        private void Dispose_CoreOperationHandler()
+        private void Destroy()
         {
             checked
             {
@@ -63,10 +63,10 @@ namespace MetaWebEx
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose(bool disposing)
         {
-            this.Dispose_CoreOperationHandler();
+            this.Destroy();
         }
 
-        private void Dispose_CoreOperationHandler()
+        private void Destroy()
         {
             checked
             {

@@ -23,7 +23,7 @@ namespace MetaWebEx
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose(bool disposing)
         {
-            this.Dispose_CoreOperationHandler();
+            this.Destroy();
         }
 
         public void Dispose()
@@ -32,7 +32,7 @@ namespace MetaWebEx
             GC.SuppressFinalize(this);
         }
 
-        private void Dispose_CoreOperationHandler()
+        private void Destroy()
         {
             checked
             {

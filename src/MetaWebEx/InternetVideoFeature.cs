@@ -131,7 +131,7 @@ namespace MetaWebEx
                 {
                     try
                     {
-                        this.Dispose_CoreOperationHandler();
+                        this.Destroy();
                     }
                     finally
                     {
@@ -142,7 +142,7 @@ namespace MetaWebEx
                 {
                     try
                     {
-                        this.Dispose_CoreOperationHandler();
+                        this.Destroy();
                     }
                     finally
                     {
@@ -152,7 +152,7 @@ namespace MetaWebEx
             }
         }
 
-        private void Dispose_CoreOperationHandler()
+        private void Destroy()
         {
             checked
             {

@@ -907,9 +907,9 @@ internal partial class MetaWebExManaged : IMetaWebEx, IDownloaderListener, IAdap
 
 	// IDisposable
 	[HandleProcessCorruptedStateExceptions]
-	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
-		if (A_0)
+		if (disposing)
 		{
 			Destroy();
 		}
@@ -1019,11 +1019,11 @@ namespace MetaWebEx
 		
 		//- IDisposable -----------------------------------------
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			// The empty try with work in finally keeps base disposal from being cut short by a
 			// thread abort. The true and false paths differ only in the flag passed to the base.
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{
@@ -1081,11 +1081,11 @@ namespace MetaWebEx
 
 		//- IDisposable ------------------------------------------
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			// Adds no resources of its own and only forwards to InternetFeature's disposal, using
 			// the same finally pattern.
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{

@@ -239,7 +239,7 @@ namespace MetaWebEx
                 {
                     try
                     {
-                        this.Dispose_CoreOperationHandler();
+                        this.Destroy();
                     }
                     finally
                     {
@@ -250,7 +250,7 @@ namespace MetaWebEx
                 {
                     try
                     {
-                        this.Dispose_CoreOperationHandler();
+                        this.Destroy();
                     }
                     finally
                     {
@@ -260,7 +260,7 @@ namespace MetaWebEx
             }
         }
 
-        private void Dispose_CoreOperationHandler()
+        private void Destroy()
         {
             checked
             {

@@ -25,9 +25,6 @@ internal class AudioHookManaged : IAudioHook, IDisposable
 
     private void Destroy()
     {
-        checked
-        {
-        }
     }
 }
 
@@ -54,8 +51,5 @@ internal class VideoHookManaged : IVideoHook, IDisposable
 
     private void Destroy()
     {
-        checked
-        {
-        }
     }
 }

@@ -25,8 +25,5 @@ internal class VideoFrameConverterManaged : IVideoFrameConverter, IDisposable
 
     private void Destroy()
     {
-        checked
-        {
-        }
     }
 }

@@ -33,10 +33,7 @@ namespace MetaWebEx
         /// </summary>
         private unsafe void Destroy()
         {
-            checked
-            {
-                m_pFingerprintWrapper = null;
-            }
+            m_pFingerprintWrapper = null;
         }
 
         /// <summary>

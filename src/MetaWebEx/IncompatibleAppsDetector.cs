@@ -28,9 +28,6 @@ namespace MetaWebEx
 
         private void Destroy()
         {
-            checked
-            {
-            }
         }
 
         /// <summary>
@@ -68,9 +65,6 @@ namespace MetaWebEx
 
         private void Destroy()
         {
-            checked
-            {
-            }
         }
     }
 }

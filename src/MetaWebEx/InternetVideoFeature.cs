@@ -125,38 +125,32 @@ namespace MetaWebEx
         {
             // Only the base call differs between the branches: true when called from Dispose(),
             // false from a finalizer path.
-            checked
+            if (disposing)
             {
-                if (disposing)
+                try
                 {
-                    try
-                    {
-                        this.Destroy();
-                    }
-                    finally
-                    {
-                        base.Dispose(true);
-                    }
+                    this.Destroy();
                 }
-                else
+                finally
                 {
-                    try
-                    {
-                        this.Destroy();
-                    }
-                    finally
-                    {
-                        base.Dispose(false);
-                    }
+                    base.Dispose(true);
+                }
+            }
+            else
+            {
+                try
+                {
+                    this.Destroy();
+                }
+                finally
+                {
+                    base.Dispose(false);
                 }
             }
         }
 
         private void Destroy()
         {
-            checked
-            {
-            }
         }
     }
 }

@@ -233,38 +233,32 @@ namespace MetaWebEx
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose(bool disposing)
         {
-            checked
+            if (disposing)
             {
-                if (disposing)
+                try
                 {
-                    try
-                    {
-                        this.Destroy();
-                    }
-                    finally
-                    {
-                        base.Dispose(true);
-                    }
+                    this.Destroy();
                 }
-                else
+                finally
                 {
-                    try
-                    {
-                        this.Destroy();
-                    }
-                    finally
-                    {
-                        base.Dispose(false);
-                    }
+                    base.Dispose(true);
+                }
+            }
+            else
+            {
+                try
+                {
+                    this.Destroy();
+                }
+                finally
+                {
+                    base.Dispose(false);
                 }
             }
         }
 
         private void Destroy()
         {
-            checked
-            {
-            }
         }
     }
 }

@@ -41,124 +41,87 @@ namespace MetaWebEx
 
         public virtual VideoInfoBoxSettings GetSettingsForVideo(string siteHintSourceKey, VideoRecordingSettings recordingSettings)
         {
-            WarningSection warningSection = null;
-            WarningSection warningSection3 = null;
-            WarningSection warningSection4 = null;
-            WarningSection warningSection5 = null;
-            WarningSection warningSection6 = null;
-            VideoInfoBoxSettings result;
-            checked
+            // A null key is treated as empty, so the Contains checks below give false instead
+            // of throwing.
+            if (siteHintSourceKey == null)
             {
-                // A null key is treated as empty, so the Contains checks below give false instead
-                // of throwing.
-                if (siteHintSourceKey == null)
-                {
-                    siteHintSourceKey = "";
-                }
-                VideoInfoBoxSettings videoInfoBoxSettings = new VideoInfoBoxSettings();
-                videoInfoBoxSettings.WarningSections = new List<WarningSection>();
-                videoInfoBoxSettings.ShowWarningPanel = true;
-                bool flag2 = this.AreWeInEU();
-                // Any one of high speed, forced Full HD or 6-channel audio counts as a feature
-                // that can be detected. It changes the terms-of-use text and the data-protection
-                // logo and text.
-                bool flag3 = recordingSettings.HighSpeed || recordingSettings.ForceFullHD || recordingSettings.Enable6chAudio;
-                bool flag5 = this.IsDownloadableSiteHint(siteHintSourceKey);
-                warningSection5 = new WarningSection();
-                warningSection5.Id = "ExternalDownloader";
-                // Contains is case-sensitive ordinal matching, so "YouTube" does not show this
-                // section.
-                warningSection5.Show = siteHintSourceKey.Contains("youtube");
-                warningSection5.ShowMoreInfoLink = true;
-                warningSection5.Logo = "LOGO_YOUTUBEDL";
-                warningSection5.Text = "TEXT_YOUTUBEDL";
-                warningSection5.Link = "LINK_YOUTUBEDL";
-                warningSection5.Importance = WarningImportance.WarningImportanceMedium;
-                videoInfoBoxSettings.WarningSections.Add(warningSection5);
-                warningSection4 = new WarningSection();
-                warningSection4.Id = "Copyright";
-                // Outside the EU the section stays hidden and keeps its default text, link and
-                // logo.
-                warningSection4.Show = flag2;
-                if (flag2)
-                {
-                    warningSection4.ShowMoreInfoLink = true;
-                    warningSection4.Text = "TEXT_COPYRIGHTEU_OK";
-                    warningSection4.Link = "LINK_COPYRIGHTEU_OK";
-                    warningSection4.Logo = "LOGO_COPYRIGHT_OK";
-                    warningSection4.Importance = WarningImportance.WarningImportanceMedium;
-                }
-                videoInfoBoxSettings.WarningSections.Add(warningSection4);
-                warningSection3 = new WarningSection();
-                warningSection3.Id = "CopyProtection";
-                // Shown only for sites that are not downloadable. For example, a key containing
-                // "vimeo" hides it.
-                warningSection3.Show = !flag5;
-                warningSection3.ShowMoreInfoLink = true;
-                warningSection3.Text = "TEXT_PROTECTION_VIDEO_OK";
-                warningSection3.Link = "LINK_COPYPROTECTION_VIDEO_OK";
-                warningSection3.Logo = "LOGO_PROTECTION_OK";
-                warningSection3.Importance = WarningImportance.WarningImportanceMedium;
-                videoInfoBoxSettings.WarningSections.Add(warningSection3);
-                warningSection6 = new WarningSection();
-                warningSection6.Id = "TermsOfUsage";
-                warningSection6.Show = true;
-                warningSection6.ShowMoreInfoLink = false;
-                warningSection6.Logo = "LOGO_TOS_TOCHECK";
-                string text;
-                if (flag3)
-                {
-                    text = "TEXT_TOS_TOCHECK_FEATURE";
-                }
-                else
-                {
-                    text = "TEXT_TOS_TOCHECK";
-                }
-                warningSection6.Text = text;
-                warningSection6.Importance = WarningImportance.WarningImportanceMedium;
-                videoInfoBoxSettings.WarningSections.Add(warningSection6);
-                warningSection = new WarningSection();
-                warningSection.Id = "DataProtection";
-                warningSection.Show = true;
-                warningSection.ShowMoreInfoLink = true;
-                warningSection.Importance = WarningImportance.WarningImportanceMedium;
-                // Downloadable sites always get the detectable logo, whatever the recording
-                // settings are.
-                if (flag5)
-                {
-                    warningSection.Text = "TEXT_DP_YOUTUBE";
-                    warningSection.Link = "LINK_DP_YOUTUBE";
-                    warningSection.Logo = "LOGO_DP_DETECTABLE";
-                }
-                else
-                {
-                    string logo;
-                    if (flag3)
-                    {
-                        logo = "LOGO_DP_DETECTABLE";
-                    }
-                    else
-                    {
-                        logo = "LOGO_DP_OK";
-                    }
-                    warningSection.Logo = logo;
-                    string text2;
-                    if (flag3)
-                    {
-                        text2 = "TEXT_DP_DETECTABLE_FEATURES";
-                    }
-                    else
-                    {
-                        text2 = "TEXT_DP_UNDETECTABLE";
-                    }
-                    warningSection.Text = text2;
-                    warningSection.Link = "LINK_DP_VIDEO";
-                }
-                videoInfoBoxSettings.WarningSections.Add(warningSection);
-                result = videoInfoBoxSettings;
+                siteHintSourceKey = "";
             }
+            VideoInfoBoxSettings videoInfoBoxSettings = new VideoInfoBoxSettings();
+            videoInfoBoxSettings.WarningSections = new List<WarningSection>();
+            videoInfoBoxSettings.ShowWarningPanel = true;
+            bool isInEU = this.AreWeInEU();
+            // Any one of high speed, forced Full HD or 6-channel audio counts as a feature
+            // that can be detected. It changes the terms-of-use text and the data-protection
+            // logo and text.
+            bool hasDetectableFeatures = recordingSettings.HighSpeed || recordingSettings.ForceFullHD || recordingSettings.Enable6chAudio;
+            bool isDownloadable = this.IsDownloadableSiteHint(siteHintSourceKey);
+            WarningSection externalDownloaderSection = new WarningSection();
+            externalDownloaderSection.Id = "ExternalDownloader";
+            // Contains is case-sensitive ordinal matching, so "YouTube" does not show this
+            // section.
+            externalDownloaderSection.Show = siteHintSourceKey.Contains("youtube");
+            externalDownloaderSection.ShowMoreInfoLink = true;
+            externalDownloaderSection.Logo = "LOGO_YOUTUBEDL";
+            externalDownloaderSection.Text = "TEXT_YOUTUBEDL";
+            externalDownloaderSection.Link = "LINK_YOUTUBEDL";
+            externalDownloaderSection.Importance = WarningImportance.WarningImportanceMedium;
+            videoInfoBoxSettings.WarningSections.Add(externalDownloaderSection);
+            WarningSection copyrightSection = new WarningSection();
+            copyrightSection.Id = "Copyright";
+            // Outside the EU the section stays hidden and keeps its default text, link and
+            // logo.
+            copyrightSection.Show = isInEU;
+            if (isInEU)
+            {
+                copyrightSection.ShowMoreInfoLink = true;
+                copyrightSection.Text = "TEXT_COPYRIGHTEU_OK";
+                copyrightSection.Link = "LINK_COPYRIGHTEU_OK";
+                copyrightSection.Logo = "LOGO_COPYRIGHT_OK";
+                copyrightSection.Importance = WarningImportance.WarningImportanceMedium;
+            }
+            videoInfoBoxSettings.WarningSections.Add(copyrightSection);
+            WarningSection copyProtectionSection = new WarningSection();
+            copyProtectionSection.Id = "CopyProtection";
+            // Shown only for sites that are not downloadable. For example, a key containing
+            // "vimeo" hides it.
+            copyProtectionSection.Show = !isDownloadable;
+            copyProtectionSection.ShowMoreInfoLink = true;
+            copyProtectionSection.Text = "TEXT_PROTECTION_VIDEO_OK";
+            copyProtectionSection.Link = "LINK_COPYPROTECTION_VIDEO_OK";
+            copyProtectionSection.Logo = "LOGO_PROTECTION_OK";
+            copyProtectionSection.Importance = WarningImportance.WarningImportanceMedium;
+            videoInfoBoxSettings.WarningSections.Add(copyProtectionSection);
+            WarningSection termsOfUsageSection = new WarningSection();
+            termsOfUsageSection.Id = "TermsOfUsage";
+            termsOfUsageSection.Show = true;
+            termsOfUsageSection.ShowMoreInfoLink = false;
+            termsOfUsageSection.Logo = "LOGO_TOS_TOCHECK";
+            termsOfUsageSection.Text = hasDetectableFeatures ? "TEXT_TOS_TOCHECK_FEATURE" : "TEXT_TOS_TOCHECK";
+            termsOfUsageSection.Importance = WarningImportance.WarningImportanceMedium;
+            videoInfoBoxSettings.WarningSections.Add(termsOfUsageSection);
+            WarningSection dataProtectionSection = new WarningSection();
+            dataProtectionSection.Id = "DataProtection";
+            dataProtectionSection.Show = true;
+            dataProtectionSection.ShowMoreInfoLink = true;
+            dataProtectionSection.Importance = WarningImportance.WarningImportanceMedium;
+            // Downloadable sites always get the detectable logo, whatever the recording
+            // settings are.
+            if (isDownloadable)
+            {
+                dataProtectionSection.Text = "TEXT_DP_YOUTUBE";
+                dataProtectionSection.Link = "LINK_DP_YOUTUBE";
+                dataProtectionSection.Logo = "LOGO_DP_DETECTABLE";
+            }
+            else
+            {
+                dataProtectionSection.Logo = hasDetectableFeatures ? "LOGO_DP_DETECTABLE" : "LOGO_DP_OK";
+                dataProtectionSection.Text = hasDetectableFeatures ? "TEXT_DP_DETECTABLE_FEATURES" : "TEXT_DP_UNDETECTABLE";
+                dataProtectionSection.Link = "LINK_DP_VIDEO";
+            }
+            videoInfoBoxSettings.WarningSections.Add(dataProtectionSection);
 
-            return result;
+            return videoInfoBoxSettings;
         }
 
         /// <summary>
@@ -167,7 +130,7 @@ namespace MetaWebEx
         /// </summary>
         protected bool AreWeInEU()
         {
-            string[] array = new string[]
+            string[] euCountryCodes = new string[]
             {
                 "AT",
                 "BE",
@@ -197,7 +160,7 @@ namespace MetaWebEx
                 "ES",
                 "SE"
             };
-            return Array.IndexOf(array, this.m_countryCode) != -1;
+            return Array.IndexOf(euCountryCodes, this.m_countryCode) != -1;
         }
 
         protected bool AreWeInUS()

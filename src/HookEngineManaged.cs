@@ -47,20 +47,17 @@ internal partial class HookEngineManaged : IHookEngine, IDisposable
     /// </summary>
     public virtual IAudioHook GetAudioHook()
     {
-        IAudioHook result = this._audioHook;
-        return result;
+        return this._audioHook;
     }
 
     public virtual IVideoHook GetVideoHook()
     {
-        IVideoHook result = this._videoHook;
-        return result;
+        return this._videoHook;
     }
 
     public virtual IVideoFrameConverter GetVideoFrameConverter()
     {
-        IVideoFrameConverter result = this._videoFrameConverter;
-        return result;
+        return this._videoFrameConverter;
     }
 
     /// <summary>

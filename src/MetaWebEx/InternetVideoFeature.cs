@@ -63,14 +63,12 @@ namespace MetaWebEx
         /// </summary>
         public virtual IHookEngine GetHookEngine()
         {
-            IHookEngine hookEngine = _metaWebExManaged.GetHookEngine();
-            return hookEngine;
+            return _metaWebExManaged.GetHookEngine();
         }
 
         public virtual IAdaptiveStreamingJoinerFactory GetAdaptiveStreamingJoinerFactory()
         {
-            IAdaptiveStreamingJoinerFactory adaptiveStreamingJoinerFactory = _metaWebExManaged.GetAdaptiveStreamingJoinerFactory();
-            return adaptiveStreamingJoinerFactory;
+            return _metaWebExManaged.GetAdaptiveStreamingJoinerFactory();
         }
 
         /// <summary>
@@ -81,8 +79,7 @@ namespace MetaWebEx
         {
             get
             {
-                RecordingSpeed recordingSpeed = _metaWebExManaged.GetCurrentVideoRecordingSpeed();
-                return recordingSpeed;
+                return _metaWebExManaged.GetCurrentVideoRecordingSpeed();
             }
             set
             {
@@ -97,8 +94,7 @@ namespace MetaWebEx
         {
             get
             {
-                string result = _metaWebExManaged.GetBrowserIdForVideoRecording();
-                return result;
+                return _metaWebExManaged.GetBrowserIdForVideoRecording();
             }
             set
             {

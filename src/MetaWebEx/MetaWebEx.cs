@@ -171,9 +171,7 @@ internal partial class MetaWebExManaged : IMetaWebEx, IDownloaderListener, IAdap
 	{
 		get
 		{
-			SiteMetadata isiteMetadata = _siteMetadataManaged;
-
-			return isiteMetadata;
+			return _siteMetadataManaged;
 		}
 	}
 
@@ -181,9 +179,7 @@ internal partial class MetaWebExManaged : IMetaWebEx, IDownloaderListener, IAdap
 	{
 		get
 		{
-			IDomainRecognizer idomainRecognizer = _domainRecognizerManaged;
-
-			return idomainRecognizer;
+			return _domainRecognizerManaged;
 		}
 	}
 
@@ -191,9 +187,7 @@ internal partial class MetaWebExManaged : IMetaWebEx, IDownloaderListener, IAdap
 	{
 		get
 		{
-			IInternetAudioFeature iinternetAudioFeature = _internetAudioFeature;
-
-			return iinternetAudioFeature;
+			return _internetAudioFeature;
 		}
 	}
 
@@ -201,9 +195,7 @@ internal partial class MetaWebExManaged : IMetaWebEx, IDownloaderListener, IAdap
 	{
 		get
 		{
-			IInternetVideoFeature iinternetVideoFeature = _internetVideoFeature;
-
-			return iinternetVideoFeature;
+			return _internetVideoFeature;
 		}
 	}
 
@@ -211,9 +203,7 @@ internal partial class MetaWebExManaged : IMetaWebEx, IDownloaderListener, IAdap
 	{
 		get
 		{
-			IStreamRecorderWithTaggingFeature iStreamRecorderWithTaggingFeature = _streamRecorderWithTaggingFeature;
-
-			return iStreamRecorderWithTaggingFeature;
+			return _streamRecorderWithTaggingFeature;
 		}
 	}
 
@@ -221,9 +211,7 @@ internal partial class MetaWebExManaged : IMetaWebEx, IDownloaderListener, IAdap
 	{
 		get
 		{
-			StreamRecorderContinuousFeature iStreamRecorderContinuousFeature = _streamRecorderContinuousFeature;
-
-			return iStreamRecorderContinuousFeature;
+			return _streamRecorderContinuousFeature;
 		}
 	}
 
@@ -231,9 +219,7 @@ internal partial class MetaWebExManaged : IMetaWebEx, IDownloaderListener, IAdap
 	{
 		get
 		{
-			IFingerprintService iFingerprintService = _fingerprintService;
-
-			return iFingerprintService;
+			return _fingerprintService;
 		}
 	}
 
@@ -726,9 +712,7 @@ internal partial class MetaWebExManaged : IMetaWebEx, IDownloaderListener, IAdap
 	{
 		// This object is itself the joiner factory and returns itself whether or not a native
 		// object exists. CreateAdaptiveStreamingJoiner then returns null when there is none.
-		IAdaptiveStreamingJoinerFactory iadaptiveStreamingJoinerFactory = this;
-
-		return iadaptiveStreamingJoinerFactory;
+		return this;
 	}
 
 	public RecordingSpeed GetCurrentVideoRecordingSpeed()
@@ -873,9 +857,7 @@ internal partial class MetaWebExManaged : IMetaWebEx, IDownloaderListener, IAdap
 		var resourceManager = new System.Resources.ResourceManager(resourceName, executingAssembly);
 		// The cast throws InvalidCastException if the "SourcesInfo" entry is not a string, and
 		// yields null if the entry is absent.
-		string sourcesInfoContent = (string)resourceManager.GetObject("SourcesInfo");
-		
-		return sourcesInfoContent;
+		return (string)resourceManager.GetObject("SourcesInfo");
 	}
 
 	// Reads the site hints shipped in SourcesInfo, hands them on, then creates the native engine.
@@ -1000,16 +982,12 @@ namespace MetaWebEx
 		[return: MarshalAs(UnmanagedType.U1)]
 		public virtual bool CheckRadioRip()
 		{
-			bool bResult = _metaWebExManaged.CheckRadioRip();
-
-			return bResult;
+			return _metaWebExManaged.CheckRadioRip();
 		}
 
 		public virtual IUrlIgnoreList GetUrlIgnoreList()
 		{
-			IUrlIgnoreList iUrlIgnoreList = _metaWebExManaged.GetUrlIgnoreList();
-
-			return iUrlIgnoreList;
+			return _metaWebExManaged.GetUrlIgnoreList();
 		}
 
 		public virtual void SetUrlResolver(IUrlResolver urlResolver)

@@ -63,14 +63,12 @@ namespace MetaWebEx
         /// </summary>
         public virtual double GetAvgVolumeLevel(int streamingProcessId)
         {
-            double streamRecorderAvgVolumeLevel = _metaWebExManaged.GetStreamRecorderAvgVolumeLevel(streamingProcessId);
-            return streamRecorderAvgVolumeLevel;
+            return _metaWebExManaged.GetStreamRecorderAvgVolumeLevel(streamingProcessId);
         }
 
         public virtual double GetAvgVolumeLevel()
         {
-            double streamRecorderAvgVolumeLevel = _metaWebExManaged.GetStreamRecorderAvgVolumeLevel();
-            return streamRecorderAvgVolumeLevel;
+            return _metaWebExManaged.GetStreamRecorderAvgVolumeLevel();
         }
 
         /// <summary>
@@ -79,14 +77,12 @@ namespace MetaWebEx
         /// </summary>
         public virtual double GetVolumeLevel(int streamingProcessId, ref double left, ref double right)
         {
-            double streamRecorderVolumeLevel = _metaWebExManaged.GetStreamRecorderVolumeLevel(streamingProcessId, ref left, ref right);
-            return streamRecorderVolumeLevel;
+            return _metaWebExManaged.GetStreamRecorderVolumeLevel(streamingProcessId, ref left, ref right);
         }
 
         public virtual double GetVolumeLevel(ref double left, ref double right)
         {
-            double streamRecorderVolumeLevel = _metaWebExManaged.GetStreamRecorderVolumeLevel(ref left, ref right);
-            return streamRecorderVolumeLevel;
+            return _metaWebExManaged.GetStreamRecorderVolumeLevel(ref left, ref right);
         }
 
         /// <summary>
@@ -133,8 +129,7 @@ namespace MetaWebEx
         {
             get
             {
-                bool flag = _metaWebExManaged.IsStreamRecorderHooking();
-                return flag;
+                return _metaWebExManaged.IsStreamRecorderHooking();
             }
         }
 
@@ -142,8 +137,7 @@ namespace MetaWebEx
         {
             get
             {
-                bool flag = _metaWebExManaged.GetStreamRecorderHighSpeedHooking();
-                return flag;
+                return _metaWebExManaged.GetStreamRecorderHighSpeedHooking();
             }
             set
             {
@@ -155,8 +149,7 @@ namespace MetaWebEx
         {
             get
             {
-                bool flag = _metaWebExManaged.GetStreamRecorderAudiobookFlag();
-                return flag;
+                return _metaWebExManaged.GetStreamRecorderAudiobookFlag();
             }
             set
             {
@@ -168,8 +161,7 @@ namespace MetaWebEx
         {
             get
             {
-                bool flag = _metaWebExManaged.GetStreamRecorderAllowedToGetTagsFromStreamingServiceFlag();
-                return flag;
+                return _metaWebExManaged.GetStreamRecorderAllowedToGetTagsFromStreamingServiceFlag();
             }
             set
             {
@@ -217,8 +209,7 @@ namespace MetaWebEx
         {
             get
             {
-                RecordingSpeed streamRecorderCurrentRecordingSpeed = _metaWebExManaged.GetStreamRecorderCurrentRecordingSpeed();
-                return streamRecorderCurrentRecordingSpeed;
+                return _metaWebExManaged.GetStreamRecorderCurrentRecordingSpeed();
             }
             set
             {

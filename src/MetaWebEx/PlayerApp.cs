@@ -64,7 +64,7 @@ namespace MetaWebEx
 					// zero handle is skipped.
 					NativeModule.ReleaseSignal(ptr->m_ptr);
 				}
-				NativeModule.Delete((void*)ptr, 8u);
+				NativeModule.Delete(ptr, 8u);
 			}
 			ReleaseUnmanaged();
 			// Keeps this object reachable until the native release has finished.
@@ -140,9 +140,7 @@ namespace MetaWebEx
 		[return: MarshalAs(UnmanagedType.U1)]
 		public virtual bool IsRestartNeededForRecordingQuality(RecordingQuality quality)
 		{
-			bool retVal = false;
-			
-			return retVal;
+			return false;
 		}
 
 		public virtual void InitRecordingQualityProfiles(List<RecordingQualityProfile> qualityProfiles)
@@ -160,9 +158,7 @@ namespace MetaWebEx
 		[return: MarshalAs(UnmanagedType.U1)]
 		public virtual bool IsRestartNeededForRecordingQualityProfile(RecordingQualityProfile oldQualityProfile, RecordingQualityProfile newQualityProfile)
 		{
-			bool retVal = false;
-			
-			return retVal;
+			return false;
 		}
 				
 		public virtual List<RecordingSpeed> GetRecordingSpeeds()

@@ -75,10 +75,8 @@ namespace MetaWebEx
 
 		public PlayerApp GetPlayerApp(string siteHintPlayerAppId)
 		{
-			PlayerApp playerApp = null;
-			foreach (PlayerApp pa in _allPlayerApps)
+			foreach (PlayerApp playerApp in _allPlayerApps)
 			{
-				playerApp = pa;
 				// Case-insensitive lookup that returns the first match in registration order.
 				if (String.Equals(playerApp.Id, siteHintPlayerAppId, StringComparison.OrdinalIgnoreCase))
 				{
@@ -90,14 +88,9 @@ namespace MetaWebEx
 		
 		public List<SiteHintPlayerApp> GetSiteHintPlayerApps(string sourceKey)
 		{
-			PlayerApp playerApp = null;
-			List<SiteHintPlayerApp> retVal = null;
-			playerApp = null;
-
-			retVal = new List<SiteHintPlayerApp>();
-			foreach (PlayerApp pa in _allPlayerApps)
+			List<SiteHintPlayerApp> retVal = new List<SiteHintPlayerApp>();
+			foreach (PlayerApp playerApp in _allPlayerApps)
 			{
-				playerApp = pa;
 				// Unlike GetPlayerApp this compares ids exactly and returns every match, so
 				// duplicate ids each yield an entry.
 				if (playerApp.Id == sourceKey)
@@ -110,14 +103,10 @@ namespace MetaWebEx
 
 		public void LoadQualityProfilesFromSitehints(SiteHints sitehints)
 		{
-			PlayerApp playerApp = null;
-			SiteHint sitehint = null;
-			playerApp = null;
-			foreach (var  x in sitehints.Sites)
+			foreach (SiteHint sitehint in sitehints.Sites)
 			{
-				sitehint = x;
 				// Sites whose source key matches no player app are skipped.
-				playerApp = GetPlayerApp(sitehint.SourceKey);
+				PlayerApp playerApp = GetPlayerApp(sitehint.SourceKey);
 				if (playerApp != null)
 				{
 					playerApp.InitRecordingQualityProfiles(sitehint.RecordingQualityProfiles);

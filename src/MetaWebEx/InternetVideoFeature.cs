@@ -18,16 +18,16 @@ namespace MetaWebEx
             // The flag is set only as the last step of the try block. If any assignment throws
             // first, the finally block disposes the base part, so a half-built object does not
             // keep base resources.
-            bool flag = false;
+            bool bInitialized = false;
             try
             {
                 _feature = feature;
                 _metaWebExManaged = metaWebExManaged;
-                flag = true;
+                bInitialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!bInitialized)
                 {
                     base.Dispose(true);
                 }

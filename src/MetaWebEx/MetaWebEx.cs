@@ -962,17 +962,17 @@ namespace MetaWebEx
 			// The flag becomes true only once both fields are assigned. If an assignment throws,
 			// the finally block disposes the base so its resources do not leak from a half-built
 			// object.
-			bool bInitializing = false;
+			bool bInitialized = false;
 
 			try
 			{
 				_feature			= feature;
 				_metaWebExManaged	= metaWebExManaged;
-				bInitializing = true;
+				bInitialized = true;
 			}
 			finally
 			{
-				if (bInitializing == false)
+				if (bInitialized == false)
 					base.Dispose(true);
 			}
 		}
@@ -1037,17 +1037,17 @@ namespace MetaWebEx
 		/// </summary>
 		public InternetAudioFeature(Feature feature, MetaWebExManaged metaWebExManaged) : base (feature, metaWebExManaged)
 		{
-			bool bInitializing = false;
+			bool bInitialized = false;
 
 			try
 			{
 				_feature			= feature;
 				_metaWebExManaged	= metaWebExManaged;
-				bInitializing = true;
+				bInitialized = true;
 			}
 			finally
 			{
-				if (bInitializing == false)
+				if (bInitialized == false)
 					base.Dispose(true);
 			}
 		}

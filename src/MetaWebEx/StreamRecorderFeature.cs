@@ -22,16 +22,16 @@ namespace MetaWebEx
         {
             // The flag turns true only after both fields are assigned. Add new setup steps before
             // it so that a failure still triggers the base cleanup.
-            bool flag = false;
+            bool bInitialized = false;
             try
             {
                 _feature = feature;
                 _metaWebExManaged = metaWebExManaged;
-                flag = true;
+                bInitialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!bInitialized)
                 {
                     base.Dispose(true);
                 }

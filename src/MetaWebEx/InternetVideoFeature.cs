@@ -1,5 +1,3 @@
-using System.Security.Permissions;
-using System.Runtime.ConstrainedExecution;
 using System.Runtime.ExceptionServices;
 
 namespace MetaWebEx

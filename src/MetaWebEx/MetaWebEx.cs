@@ -4,8 +4,6 @@ using System.Runtime.ExceptionServices;
 using System.Collections.Generic;
 using System.Reflection;
 using System.IO;
-using System.Security;
-using System.Security.Cryptography;
 using MetaWebEx;
 using System.Web.Script.Serialization;
 

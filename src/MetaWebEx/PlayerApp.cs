@@ -1,5 +1,4 @@
 using System;
-using std;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.Security.Permissions;
-using System.Runtime.ConstrainedExecution;
 using System.Runtime.ExceptionServices;
 
 namespace MetaWebEx

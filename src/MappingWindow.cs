@@ -1,8 +1,5 @@
 using System;
 
-using System.Security.Cryptography;
-using System.Drawing.Drawing2D;
-
 partial class MappingWindow : IDisposable
 {
 
@@ -25,7 +22,7 @@ partial class MappingWindow : IDisposable
     double minAge;
     double maxAge;
 
-    #region Construtors, destructor
+    #region Constructors, destructor
 
     /// <summary>
     /// Both bounds and the start time are set by revive, so the window can be reused with new
@@ -73,9 +70,9 @@ partial class MappingWindow : IDisposable
     /// <summary>
     /// Only managed cleanup runs, and no finalizer appears in this part of the class.
     /// </summary>
-    protected virtual void Dispose(Boolean disposing)
+    protected virtual void Dispose(bool disposing)
     {
-        if (disposing != false)
+        if (disposing)
         {
             this.ReleaseManaged();
         }

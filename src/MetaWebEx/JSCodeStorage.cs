@@ -727,10 +727,10 @@ isProperVideoPage();
         /// Framework 4 and later.
         /// </summary>
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose(Boolean disposing) {
+        protected virtual void Dispose(bool disposing) {
             // Both branches end in ReleaseUnmanaged, so the flag does not change what gets
             // released.
-            if (disposing != false) {
+            if (disposing) {
                 this.ReleaseManaged();
             } else {
                 this.ReleaseUnmanaged();

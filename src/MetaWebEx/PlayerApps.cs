@@ -18,21 +18,18 @@ namespace MetaWebEx
 			PlayerApp.AppGeneration = appGeneration;
 			
 			_allPlayerApps.Add(new SpotifyPlayerApp());
-
-			{
-				_allPlayerApps.Add(new TidalPlayerApp());
-				_allPlayerApps.Add(new AmazonPlayerApp());
-				_allPlayerApps.Add(new ItunesPlayerApp());
-				_allPlayerApps.Add(new DeezerPlayerApp());
-				// Napster is listed twice, once per constructor flag, so both entries can share
-				// one id.
-				_allPlayerApps.Add(new NapsterPlayerApp(true));
-				_allPlayerApps.Add(new NapsterPlayerApp(false));
-				_allPlayerApps.Add(new PandoraPlayerApp());
-				_allPlayerApps.Add(new BBCiPlayerApp());
-				_allPlayerApps.Add(new AwaPlayerApp());
-				_allPlayerApps.Add(new QobuzPlayerApp());
-			}
+			_allPlayerApps.Add(new TidalPlayerApp());
+			_allPlayerApps.Add(new AmazonPlayerApp());
+			_allPlayerApps.Add(new ItunesPlayerApp());
+			_allPlayerApps.Add(new DeezerPlayerApp());
+			// Napster is listed twice, once per constructor flag, so both entries can share
+			// one id.
+			_allPlayerApps.Add(new NapsterPlayerApp(true));
+			_allPlayerApps.Add(new NapsterPlayerApp(false));
+			_allPlayerApps.Add(new PandoraPlayerApp());
+			_allPlayerApps.Add(new BBCiPlayerApp());
+			_allPlayerApps.Add(new AwaPlayerApp());
+			_allPlayerApps.Add(new QobuzPlayerApp());
 		}
 
 		protected virtual void Dispose(bool disposing)
